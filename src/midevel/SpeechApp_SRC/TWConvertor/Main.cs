@@ -12,7 +12,7 @@ namespace TWConvertor {
 
         object lockobj = new object(); //用于线程锁
 
-        string filereg = @"^\w\:(\\.+)*\\(.+).wav"; //获得文件名，将在所选目录生成文件，不创建子目录
+        string filereg = @"^(.*[\\/])?(.+)\.wav$"; //获得文件名，将在所选目录生成文件，不创建子目录
 
         private System.ComponentModel.IContainer components = null;
         private ListBox lst;
@@ -123,7 +123,7 @@ namespace TWConvertor {
                 string wav = tw.ToString();
                 try {
                     string savename = Regex.Match(wav, filereg).Groups[2].Value;
-                    savename = path + "\\" + savename + ".tw";
+                    savename = System.IO.Path.Combine(path, savename + ".tw");
                     TWACMDll.Wav2Tw(wav, savename);
 
                 }
