@@ -33,11 +33,13 @@ namespace TWConvertor.Tests {
         }
 
         [Fact]
-        public void DelRemovesTheSelectedItemsOnly() {
+        public void DelAloneRemovesTheSelectedItemsOnly() {
             using (Main main = WithItems("a.wav", "b.wav", "c.wav")) {
                 ListBox lst = (ListBox)Field(main, "lst");
                 lst.SetSelected(0, true);
                 lst.SetSelected(2, true);
+                Call(main, "dlt", lst, new PreviewKeyDownEventArgs(Keys.Back));
+                Assert.Equal(3, lst.Items.Count);
                 Call(main, "dlt", lst, new PreviewKeyDownEventArgs(Keys.Delete));
                 Assert.Equal(new object[] { "b.wav" }, lst.Items.Cast<object>());
             }
