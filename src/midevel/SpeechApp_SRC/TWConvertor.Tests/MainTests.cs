@@ -61,11 +61,11 @@ namespace TWConvertor.Tests {
             Directory.CreateDirectory(outdir);
             try {
                 WriteWav(Path.Combine(dir, "one.wav"), new byte[] { 1, 2, 3, 4 });
-                WriteWav(Path.Combine(dir, "two.wav"), new byte[] { 5, 6 });
+                WriteWav(Path.Combine(dir, "two.WAV"), new byte[] { 5, 6 });
                 using (Main main = new Main()) {
                     typeof(Main).GetField("path", Private).SetValue(main, outdir);
                     Call(main, "ConvetItem", Path.Combine(dir, "one.wav"));
-                    Call(main, "ConvetItem", Path.Combine(dir, "two.wav"));
+                    Call(main, "ConvetItem", Path.Combine(dir, "two.WAV"));
                 }
                 Assert.Equal(new[] { "one.tw", "two.tw" }, Directory.GetFiles(outdir).Select(Path.GetFileName).OrderBy(f => f));
                 Assert.Equal(new byte[] { 1, 2, 3, 4 }, File.ReadAllBytes(Path.Combine(outdir, "one.tw")));

@@ -122,7 +122,7 @@ namespace TWConvertor {
             lock (lockobj) {
                 string wav = tw.ToString();
                 try {
-                    string savename = Regex.Match(wav, filereg).Groups[2].Value;
+                    string savename = Regex.Match(wav, filereg, RegexOptions.IgnoreCase).Groups[2].Value;
                     savename = System.IO.Path.Combine(path, savename + ".tw");
                     TWACMDll.Wav2Tw(wav, savename);
 
