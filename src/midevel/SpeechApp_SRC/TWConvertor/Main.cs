@@ -59,7 +59,7 @@ namespace TWConvertor {
 
         //按Del键时删除被选择的项
         private void dlt(object sender, PreviewKeyDownEventArgs e) {
-            if (e.KeyValue == 46 && lst.SelectedItems.Count > 0) {
+            if (e.KeyCode == Keys.Delete && lst.SelectedItems.Count > 0) {
                 object[] selobjs = new object[lst.SelectedItems.Count];
                 lst.SelectedItems.CopyTo(selobjs, 0);
                 foreach (object obj in selobjs) {
