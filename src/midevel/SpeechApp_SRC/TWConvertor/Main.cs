@@ -100,9 +100,9 @@ namespace TWConvertor {
         {
             count = 0;
             for (int i = 0; i < lst.SelectedItems.Count; i++) {
-                string tw = lst.SelectedItems[i].ToString();
+                string wav = lst.SelectedItems[i].ToString();
                 count++;
-                ConvetItem(tw);
+                ConvetItem(wav);
             }
             StopConvet();
             MessageBox.Show("已完成");   
@@ -118,9 +118,9 @@ namespace TWConvertor {
             btn_ST.Enabled = true;
         }
 
-        private void ConvetItem(object tw) {
+        private void ConvetItem(object item) {
             lock (lockobj) {
-                string wav = tw.ToString();
+                string wav = item.ToString();
                 try {
                     string savename = Regex.Match(wav, filereg, RegexOptions.IgnoreCase).Groups[2].Value;
                     savename = System.IO.Path.Combine(path, savename + ".tw");
