@@ -15,12 +15,12 @@ namespace TWConvertor
         static void Main()
         { 
             bool ret;
-            System.Threading.Mutex mutex = new System.Threading.Mutex(true, System.Windows.Forms.Application.ProductName, out ret);
+            Mutex mutex = new Mutex(true, Application.ProductName, out ret);
             if (ret)
             {
-                System.Windows.Forms.Application.EnableVisualStyles();
-                System.Windows.Forms.Application.SetCompatibleTextRenderingDefault(false);
-                System.Windows.Forms.Application.Run(new Main());
+                Application.EnableVisualStyles();
+                Application.SetCompatibleTextRenderingDefault(false);
+                Application.Run(new Main());
                 mutex.ReleaseMutex();
             }
             else
